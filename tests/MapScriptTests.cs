@@ -9,7 +9,7 @@ public class MapScriptTests
 {
     static RMScript Start(params string[] variables)
     {
-        string scenarioFile = Path.GetTempFileName();
+        string scenarioFile = Path.Combine(AppContext.BaseDirectory, "harbor.scn");
         File.WriteAllText(scenarioFile, "size 200 100\narea Harbor 50 40 10\n");
         RMScript script = new RMScript();
         script.Variables["scenarioFile"] = scenarioFile;
