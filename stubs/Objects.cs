@@ -35,6 +35,11 @@ public class Class
 public class Constraint
 {
     public string Name;
+
+    public Constraint(string name)
+    {
+        Name = name;
+    }
 }
 
 // Keeps a placed object at least Distance from the edge of Area.
@@ -43,24 +48,18 @@ public class EdgeDistanceConstraint : Constraint
     public Area Area;
     public float Distance;
 
-    public EdgeDistanceConstraint(string name, Area area, float distance)
+    public EdgeDistanceConstraint(string name, Area area, float distance) : base(name)
     {
-        Name = name;
         Area = area;
         Distance = distance;
     }
 }
 
+// The map makes one but never places anything against it: the stand-in keeps only its name.
 public class ClassDistanceConstraint : Constraint
 {
-    public Class Class;
-    public float Distance;
-
-    public ClassDistanceConstraint(string name, Class objectClass, float distance)
+    public ClassDistanceConstraint(string name, Class objectClass, float distance) : base(name)
     {
-        Name = name;
-        Class = objectClass;
-        Distance = distance;
     }
 }
 
